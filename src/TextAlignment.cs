@@ -1,0 +1,12 @@
+namespace IxmeRio
+{
+    /// <summary>
+    /// Horizontal placement of text.
+    /// </summary>
+    public enum TextAlignment
+    {
+        Left,
+        Center,
+        Right
+    }
+}

@@ -1,0 +1,195 @@
+using System;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Input;
+
+namespace IxmeRio
+{
+    public class UI : DrawableGameComponent
+    {
+        private static UI activeUI;
+        private SpriteBatch spriteBatch;
+
+        #region Getters/Setters
+
+        public static UI ActiveUI
+        {
+            get { return activeUI; }
+            set { activeUI = value; }
+        }
+
+        #endregion
+
+        #region Variables
+
+        Cursor cursor;
+        ConsoleDev console;
+        protected Menu menu;
+
+        #endregion
+
+        #region Properties
+
+        public Cursor Cursor
+        {
+            get { return cursor; }
+            set { cursor = value; }
+        }
+
+        public ConsoleDev Console
+        {
+            get { return console; }
+            set { console = value; }
+        }
+
+        public Menu Menu
+        {
+            get { return menu; }
+            set { menu = value; }
+        }
+
+        #endregion
+
+        #region Initialize
+        public UI(Game game, SpriteBatch SpriteBatch)
+            : base(game)
+        {
+            // Only the first UI constructed becomes ActiveUI.
+            if (activeUI == null)
+                activeUI = this;
+
+            cursor = new Cursor();
+            if (Menu == null)
+                Menu = new Menu();
+
+            // The cursor is updated and drawn only on Xbox.
+            if (Settings.Sys_XBox.Value)
+                cursor.State = AssetState.UpdateAndDraw;
+            else cursor.State = AssetState.DontDrawOrUpdate;
+            spriteBatch = SpriteBatch;
+        }
+
+        public override void Initialize()
+        {
+            Cursor.Initialize();
+
+            // The console is created here, so Update and Draw rely on Initialize having run.
+            Console = new ConsoleDev();
+            Console.Initialize();
+
+            Menu.Initialize();
+
+            base.Initialize();
+        }
+
+        /// <summary>
+        /// Sets depth, wrap sampling, standard alpha blending, culling and alpha testing on the
+        /// device.
+        /// </summary>
+        public void InitializeRenderState()
+        {
+            GraphicsDevice Device = IxmeRio.graphics.GraphicsDevice;
+            Device.RenderState.DepthBufferEnable = true;
+            Device.RenderState.DepthBufferWriteEnable = true;
+            Device.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
+            Device.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            Device.RenderState.AlphaTestEnable = true;
+            Device.RenderState.AlphaBlendEnable = true;
+            Device.RenderState.SourceBlend = Blend.SourceAlpha;
+            Device.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+            Device.RenderState.BlendFunction = BlendFunction.Add;
+            Device.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
+            Device.RenderState.StencilEnable = false;
+            // An alpha test of Greater than 0 discards fully transparent pixels.
+            Device.RenderState.ReferenceAlpha = 0;
+            Device.RenderState.AlphaFunction = CompareFunction.Greater;
+        }
+        #endregion
+
+        #region Update
+        public override void Update(GameTime gameTime)
+        {
+            Cursor.Update(gameTime);
+
+            Console.Update(gameTime);
+
+            if (Menu != null)
+                Menu.Update(gameTime);
+
+            base.Update(gameTime);
+        }
+        #endregion
+
+        #region Draw
+        public override void Draw(GameTime gameTime)
+        {
+            // The fill mode is reread from settings every draw, so a change takes effect on the
+            // next frame.
+            base.GraphicsDevice.RenderState.FillMode = Settings.Opt_Vid_Fillmode.Value;
+
+            Cursor.Draw(gameTime);
+
+            Console.Draw(gameTime);
+
+            if (Menu != null)
+                Menu.Draw(gameTime);
+
+            base.Draw(gameTime);
+        }
+        #endregion
+
+        /// <summary>
+        /// Tests the ray only against each mesh's transformed bounding sphere, returning true on
+        /// the first hit.
+        /// </summary>
+        public static bool RayIntersectsModel(Ray ray, Model model, Matrix worldTransform, Matrix[] absoluteBoneTransforms)
+        {
+            foreach (ModelMesh mesh in model.Meshes)
+            {
+                // The mesh's BoundingSphere is stored relative to the mesh itself.
+                // We want to find it in world coordinates, so we must transform it
+                // by the location of the mesh.
+                Matrix meshTransform = absoluteBoneTransforms[mesh.ParentBone.Index] * worldTransform;
+
+                BoundingSphere sphere = TransformBoundingSphere(mesh.BoundingSphere, meshTransform);
+                if (sphere.Intersects(ray) != null)
+                    return true;
+            }
+            return false;
+        }
+
+
+        public static BoundingSphere TransformBoundingSphere(BoundingSphere sphere, Matrix transform)
+        {
+            BoundingSphere transformedSphere;
+
+            // Given a bounding sphere with center point C and radius R, we need to
+            // create a transformed sphere with the equivalent properties after a transformation M.
+            //
+            // new radius = max(length(M * float3(R, 0, 0)),
+            // length(M * float3(0, R, 0)),
+            // length(M * float3(0, 0, R)))
+            //
+            // new center = M * C
+            //
+            // Begin by measuring the X, Y, and Z radius vectors.
+            // Subsequently, transform them and measure their length.
+            Vector3 radiusVector = new Vector3(sphere.Radius, sphere.Radius, sphere.Radius);
+            // TransformNormal ignores translation, so only scale and rotation affect the radius.
+            radiusVector = Vector3.TransformNormal(radiusVector, transform);
+
+            // The new radius should be the longest of the three transformed vectors.
+            transformedSphere.Radius = System.Math.Max(radiusVector.X,
+                System.Math.Max(radiusVector.Y, radiusVector.Z));
+
+            // Transform the center
+            transformedSphere.Center = Vector3.Transform(sphere.Center, transform);
+
+            // Done. Return the transformed sphere, which encloses the original
+            // sphere accurately.
+            return transformedSphere;
+        }
+    }
+}
