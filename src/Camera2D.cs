@@ -160,7 +160,7 @@ namespace IxmeRio
         public override  void Draw(GameTime gameTime)
         {
             //the first alpha draw what is in LensObjectsAlpha
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.BackToFront, SaveStateMode.SaveState); 
+            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
             foreach (ScreenAsset a in LensObjectsAlpha)
             { a.Draw(gameTime); }
             

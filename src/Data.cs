@@ -139,9 +139,10 @@ namespace IxmeRio
       {
          foreach (string path in files)
          {
-            // The path passed to Load starts after the first "Content\" in the full path;
-            // "C:\Game\Content\Textures\hero.xnb" becomes "Textures\hero.xnb".
-            string content_path = path.Substring(path.IndexOf("Content\\") + "Content\\".Length);
+            // The path passed to Load starts after the first "Content\" in the full path, with
+            // '/' read as '\'; "C:\Game\Content\Textures\hero.xnb" becomes "Textures\hero.xnb".
+            string content_path = path.Replace('/', '\\');
+            content_path = content_path.Substring(content_path.IndexOf("Content\\") + "Content\\".Length);
             // ContentManager expects asset names without an extension, so ".xnb" is removed.
             content_path = content_path.Remove(content_path.LastIndexOf(".xnb"), ".xnb".Length);
             // Load runs outside the try, so a failed load is not caught here.

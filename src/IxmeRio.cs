@@ -89,6 +89,7 @@ namespace IxmeRio
 
             Components.Add(new Input());
             Components.Add(new GamePadInput(this));
+            Components.Add(new AudioManager(this));
 
             Settings.Initialize();
 

@@ -85,26 +85,17 @@ namespace IxmeRio
         }
 
         /// <summary>
-        /// Sets depth, wrap sampling, standard alpha blending, culling and alpha testing on the
-        /// device.
+        /// Sets depth, wrap sampling, standard alpha blending and culling on the device.
         /// </summary>
         public void InitializeRenderState()
         {
             GraphicsDevice Device = IxmeRio.graphics.GraphicsDevice;
-            Device.RenderState.DepthBufferEnable = true;
-            Device.RenderState.DepthBufferWriteEnable = true;
-            Device.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            Device.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
-            Device.RenderState.AlphaTestEnable = true;
-            Device.RenderState.AlphaBlendEnable = true;
-            Device.RenderState.SourceBlend = Blend.SourceAlpha;
-            Device.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-            Device.RenderState.BlendFunction = BlendFunction.Add;
-            Device.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
-            Device.RenderState.StencilEnable = false;
-            // An alpha test of Greater than 0 discards fully transparent pixels.
-            Device.RenderState.ReferenceAlpha = 0;
-            Device.RenderState.AlphaFunction = CompareFunction.Greater;
+            // Depth test and write on, stencil off.
+            Device.DepthStencilState = DepthStencilState.Default;
+            Device.SamplerStates[0] = SamplerState.LinearWrap;
+            // SourceAlpha, InverseSourceAlpha, Add.
+            Device.BlendState = BlendState.NonPremultiplied;
+            Device.RasterizerState = RasterizerState.CullCounterClockwise;
         }
         #endregion
 
@@ -127,7 +118,9 @@ namespace IxmeRio
         {
             // The fill mode is reread from settings every draw, so a change takes effect on the
             // next frame.
-            base.GraphicsDevice.RenderState.FillMode = Settings.Opt_Vid_Fillmode.Value;
+            if (base.GraphicsDevice.RasterizerState.FillMode != Settings.Opt_Vid_Fillmode.Value)
+                base.GraphicsDevice.RasterizerState = new RasterizerState { CullMode = base.GraphicsDevice.RasterizerState.CullMode, FillMode = Settings.Opt_Vid_Fillmode.Value };
+            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, null, null, base.GraphicsDevice.RasterizerState);
 
             Cursor.Draw(gameTime);
 
@@ -135,6 +128,8 @@ namespace IxmeRio
 
             if (Menu != null)
                 Menu.Draw(gameTime);
+
+            spriteBatch.End();
 
             base.Draw(gameTime);
         }

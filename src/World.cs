@@ -47,7 +47,7 @@ namespace IxmeRio
 
         public override void Initialize()
         {
-            if (cameras == null)
+            if (cameras.Count == 0)
             {
                 cameras.Add(new Camera2D(IxmeRio.graphics, IxmeRio.spriteBatch, new Cam_Freefly()));
                 Camera2D.ActiveCameras = cameras;
@@ -100,9 +100,9 @@ namespace IxmeRio
                 ViewportManager.CurrentViewportCam = viewportcam;
 
                 // set the camera view into the spriteBatch and begin!
-                IxmeRio.spriteBatch.Begin(SpriteBlendMode.AlphaBlend,
-                    SpriteSortMode.BackToFront,
-                    SaveStateMode.SaveState,
+                IxmeRio.spriteBatch.Begin(SpriteSortMode.BackToFront,
+                    BlendState.AlphaBlend,
+                    null, null, null, null,
                     viewportcam.Camera.View);
 
                 DrawWorld(gameTime);

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace IxmeRio.Tests
+{
+    [CollectionDefinition("Game")]
+    public class GameCollection : ICollectionFixture<GameFixture> { }
+
+    /// <summary>
+    /// Starts the one game of this process on its own thread (MonoGame keeps to the thread that
+    /// made it) with a virtual gamepad, HOME in a temporary folder and the output folder as the
+    /// current directory. Tests hand their work to that thread with Run.
+    /// </summary>
+    public class GameFixture
+    {
+        public const int F1 = 0x4000003A, LeftShift = 0x400000E1, LeftAlt = 0x400000E2, Enter = 13, Tab = 9, Backspace = 8;
+        public const int ButtonA = 0, ButtonB = 1, ButtonX = 2, ButtonY = 3, LeftShoulder = 9, RightShoulder = 10, DPadUp = 11, DPadDown = 12;
+        public const int AxisLeftX = 0, AxisLeftY = 1, AxisLeftTrigger = 4;
+
+        public global::IxmeRio.IxmeRio Game;
+        public readonly string Home = Path.Combine(Path.GetTempPath(), "ixmerio-tests-" + Environment.ProcessId);
+        readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        IntPtr pad;
+        object platform;
+        MethodInfo pumpEvents;
+
+        [DllImport("libSDL2-2.0.so.0")] static extern int SDL_JoystickAttachVirtual(int type, int axes, int buttons, int hats);
+        [DllImport("libSDL2-2.0.so.0")] static extern IntPtr SDL_JoystickOpen(int index);
+        [DllImport("libSDL2-2.0.so.0")] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+        [DllImport("libSDL2-2.0.so.0")] static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
+        [DllImport("libSDL2-2.0.so.0")] static extern int SDL_PushEvent(byte[] sdlEvent);
+
+        public GameFixture()
+        {
+            Directory.CreateDirectory(Home);
+            Environment.SetEnvironmentVariable("HOME", Home);
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
+            Run(() =>
+            {
+                Game = new global::IxmeRio.IxmeRio { IsFixedTimeStep = false, InactiveSleepTime = TimeSpan.Zero };
+                pad = SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, 15, 0));
+                platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+                pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
+                Frames(3);
+            });
+        }
+
+        /// <summary>Runs the action on the game's thread and waits for it.</summary>
+        public void Run(Action action)
+        {
+            ExceptionDispatchInfo error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                work.Add(() =>
+                {
+                    try { action(); }
+                    catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            error?.Throw();
+        }
+
+        /// <summary>Hands the queued SDL events to MonoGame, as its run loop does, then runs a frame.</summary>
+        public void Frames(int count = 1)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                pumpEvents.Invoke(platform, null);
+                Game.RunOneFrame();
+            }
+        }
+
+        /// <summary>Queues an SDL key event; the next frame sees it.</summary>
+        public void Key(int keycode, bool down)
+        {
+            byte[] e = new byte[56];
+            BitConverter.GetBytes(down ? 0x300 : 0x301).CopyTo(e, 0);
+            e[12] = (byte)(down ? 1 : 0);
+            BitConverter.GetBytes(keycode).CopyTo(e, 20);
+            SDL_PushEvent(e);
+        }
+
+        /// <summary>Presses and releases a key, a frame each.</summary>
+        public void Tap(int keycode)
+        {
+            Key(keycode, true);
+            Frames();
+            Key(keycode, false);
+            Frames();
+        }
+
+        public void Type(string text)
+        {
+            foreach (char c in text)
+                Tap(c);
+        }
+
+        public void Button(int button, bool down) { SDL_JoystickSetVirtualButton(pad, button, (byte)(down ? 1 : 0)); }
+
+        /// <summary>An axis from -1 to 1; SDL's Y axes are positive downward.</summary>
+        public void Axis(int axis, float value) { SDL_JoystickSetVirtualAxis(pad, axis, (short)(value * 32767)); }
+    }
+}
