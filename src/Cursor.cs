@@ -45,7 +45,7 @@ namespace IxmeRio
         {
             if (activeCursor == null) { activeCursor = this; }
             Position = new Vector2(Mouse.GetState().X, Mouse.GetState().Y);
-            ScreenCentre = Tools.GetScreenSizeAsPoint();
+            ScreenCentre = new Point(Tools.GetScreenSizeAsPoint().X / 2, Tools.GetScreenSizeAsPoint().Y / 2);
         }
 
         public override void Update(GameTime gameTime)

@@ -54,8 +54,8 @@ namespace IxmeRio
       private static Dictionary<string, Dictionary<string, SaveData>> data = new Dictionary<string, Dictionary<string, SaveData>>();
 
       /// <summary>
-      /// Pending file names, in lower case; the read and write passes drain these lists in reverse
-      /// order.
+      /// Pending files: names in lower case to save, full paths as listed to load; the read and
+      /// write passes drain these lists in reverse order.
       /// </summary>
       private static List<string> AttemptLoad = new List<string>();
       private static List<string> AttemptSave = new List<string>();
@@ -296,13 +296,13 @@ namespace IxmeRio
          // check to see if it's already scheduled for loading
          for (int i = 0; i < AttemptLoad.Count; i++)
          {
-            // The full path from the directory listing is stored in lower case, and DiskRead opens
-            // it by that path.
-            if (AttemptLoad[i] == filename.ToLower())
+            // Paths are compared without case, but the full path from the directory listing is
+            // stored as it is, and DiskRead opens it by that path.
+            if (AttemptLoad[i].ToLower() == filename.ToLower())
                return;  // file is already being loaded from disk
          }
          // Schedule operation
-         AttemptLoad.Add(filename.ToLower());
+         AttemptLoad.Add(filename);
       }
 
       public static void Update(GameTime gameTime)

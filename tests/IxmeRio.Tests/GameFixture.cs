@@ -17,7 +17,7 @@ namespace IxmeRio.Tests
 
     /// <summary>
     /// Starts the one game of this process on its own thread (MonoGame keeps to the thread that
-    /// made it) with a virtual gamepad, HOME in a temporary folder and the output folder as the
+    /// made it) with a virtual gamepad, HOME in a new temporary folder and the output folder as the
     /// current directory. Tests hand their work to that thread with Run.
     /// </summary>
     public class GameFixture
@@ -41,7 +41,8 @@ namespace IxmeRio.Tests
 
         public GameFixture()
         {
-            Directory.CreateDirectory(Home);
+            // The storage stand-in keeps its containers in the user's documents folder.
+            Directory.CreateDirectory(Path.Combine(Home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", Home);
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             new Thread(() => { foreach (Action action in work.GetConsumingEnumerable()) action(); }) { IsBackground = true }.Start();
