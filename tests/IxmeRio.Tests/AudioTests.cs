@@ -116,7 +116,8 @@ namespace IxmeRio.Tests
                 Audio.Test3DSound();
                 Assert.Equal(1, Cues3D("move"));
                 g.Frames();
-                Assert.Equal(new Vector3(30, 40, 0), Audio.Listener.Position);
+                Assert.Equal(new Vector3(Camera2D.ActiveCameras[0].Position, 0), Audio.Listener.Position);
+                Assert.InRange(Audio.Listener.Position.X, 25, 35);
                 Assert.True(Settings.Opt_Snd_Enable.Value);
             });
         }

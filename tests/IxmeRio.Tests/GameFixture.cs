@@ -17,7 +17,7 @@ namespace IxmeRio.Tests
 
     /// <summary>
     /// Starts the one game of this process on its own thread (MonoGame keeps to the thread that
-    /// made it) with a virtual gamepad, HOME in a new temporary folder and the output folder as the
+    /// made it) with two virtual gamepads, HOME in a new temporary folder and the output folder as the
     /// current directory. Tests hand their work to that thread with Run.
     /// </summary>
     public class GameFixture
@@ -29,7 +29,7 @@ namespace IxmeRio.Tests
         public global::IxmeRio.IxmeRio Game;
         public readonly string Home = Path.Combine(Path.GetTempPath(), "ixmerio-tests-" + Environment.ProcessId);
         readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
-        IntPtr pad;
+        readonly IntPtr[] pads = new IntPtr[2];
         object platform;
         MethodInfo pumpEvents;
 
@@ -49,7 +49,8 @@ namespace IxmeRio.Tests
             Run(() =>
             {
                 Game = new global::IxmeRio.IxmeRio { IsFixedTimeStep = false, InactiveSleepTime = TimeSpan.Zero };
-                pad = SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, 15, 0));
+                for (int i = 0; i < pads.Length; i++)
+                    pads[i] = SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, 15, 0));
                 platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
                 pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
                 Frames(3);
@@ -108,9 +109,9 @@ namespace IxmeRio.Tests
                 Tap(c);
         }
 
-        public void Button(int button, bool down) { SDL_JoystickSetVirtualButton(pad, button, (byte)(down ? 1 : 0)); }
+        public void Button(int button, bool down, int player = 0) { SDL_JoystickSetVirtualButton(pads[player], button, (byte)(down ? 1 : 0)); }
 
         /// <summary>An axis from -1 to 1; SDL's Y axes are positive downward.</summary>
-        public void Axis(int axis, float value) { SDL_JoystickSetVirtualAxis(pad, axis, (short)(value * 32767)); }
+        public void Axis(int axis, float value, int player = 0) { SDL_JoystickSetVirtualAxis(pads[player], axis, (short)(value * 32767)); }
     }
 }
