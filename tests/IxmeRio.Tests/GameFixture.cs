@@ -6,6 +6,7 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,7 +25,7 @@ namespace IxmeRio.Tests
     {
         public const int F1 = 0x4000003A, LeftShift = 0x400000E1, LeftAlt = 0x400000E2, Enter = 13, Tab = 9, Backspace = 8;
         public const int ButtonA = 0, ButtonB = 1, ButtonX = 2, ButtonY = 3, LeftShoulder = 9, RightShoulder = 10, DPadUp = 11, DPadDown = 12;
-        public const int AxisLeftX = 0, AxisLeftY = 1, AxisLeftTrigger = 4;
+        public const int AxisLeftX = 0, AxisLeftY = 1, AxisLeftTrigger = 4, AxisRightTrigger = 5;
 
         public global::IxmeRio.IxmeRio Game;
         public readonly string Home = Path.Combine(Path.GetTempPath(), "ixmerio-tests-" + Environment.ProcessId);
@@ -50,7 +51,11 @@ namespace IxmeRio.Tests
             {
                 Game = new global::IxmeRio.IxmeRio { IsFixedTimeStep = false, InactiveSleepTime = TimeSpan.Zero };
                 for (int i = 0; i < pads.Length; i++)
+                {
                     pads[i] = SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, 15, 0));
+                    Axis(AxisLeftTrigger, 0, i);
+                    Axis(AxisRightTrigger, 0, i);
+                }
                 platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
                 pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
                 Frames(3);
@@ -109,9 +114,58 @@ namespace IxmeRio.Tests
                 Tap(c);
         }
 
+        /// <summary>
+        /// Runs a frame on a cleared screen and reads back what it drew. With alone, the frame's
+        /// picture is cleared again and only alone's drawing, inside one SpriteBatch pass, is read.
+        /// </summary>
+        public Color[] Drawn(Action alone = null)
+        {
+            GraphicsDevice device = Game.GraphicsDevice;
+            Color[] pixels = new Color[device.PresentationParameters.BackBufferWidth * device.PresentationParameters.BackBufferHeight];
+            Hook clear = new Hook(Game, int.MinValue, () => device.Clear(Color.Black));
+            Hook read = new Hook(Game, int.MaxValue, () =>
+            {
+                if (alone != null)
+                {
+                    device.Clear(Color.Black);
+                    global::IxmeRio.IxmeRio.spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
+                    alone();
+                    global::IxmeRio.IxmeRio.spriteBatch.End();
+                }
+                device.GetBackBufferData(pixels);
+            });
+            bool cursorShown = UI.ActiveUI.Cursor.Show;
+            UI.ActiveUI.Cursor.Show = false;
+            Game.Components.Add(clear);
+            Game.Components.Add(read);
+            Frames();
+            Game.Components.Remove(clear);
+            Game.Components.Remove(read);
+            UI.ActiveUI.Cursor.Show = cursorShown;
+            return pixels;
+        }
+
+        public Color Pixel(Color[] pixels, float x, float y)
+        {
+            return pixels[(int)y * Game.GraphicsDevice.PresentationParameters.BackBufferWidth + (int)x];
+        }
+
+        class Hook : DrawableGameComponent
+        {
+            readonly Action action;
+            public Hook(Game game, int order, Action action) : base(game) { DrawOrder = order; this.action = action; }
+            public override void Draw(GameTime gameTime) { action(); }
+        }
+
         public void Button(int button, bool down, int player = 0) { SDL_JoystickSetVirtualButton(pads[player], button, (byte)(down ? 1 : 0)); }
 
-        /// <summary>An axis from -1 to 1; SDL's Y axes are positive downward.</summary>
-        public void Axis(int axis, float value, int player = 0) { SDL_JoystickSetVirtualAxis(pads[player], axis, (short)(value * 32767)); }
+        /// <summary>
+        /// A stick axis from -1 to 1 (SDL's Y axes are positive downward), or a trigger from 0 to 1,
+        /// which SDL reads over the axis' whole range.
+        /// </summary>
+        public void Axis(int axis, float value, int player = 0)
+        {
+            SDL_JoystickSetVirtualAxis(pads[player], axis, (short)(axis >= AxisLeftTrigger ? value * 65535 - 32768 : value * 32767));
+        }
     }
 }

@@ -154,7 +154,7 @@ namespace IxmeRio.Tests
                 Assert.Equal(1f, GamePadInput.ValueLS().X);
                 Assert.InRange(GamePadInput.ValueLS(PlayerIndex.Two).X, 0.3f, 0.9f);
                 Assert.Equal(1f, GamePadInput.ValueLT());
-                Assert.InRange(GamePadInput.ValueLT(PlayerIndex.One), 0.3f, 0.9f);
+                Assert.Equal(0.6f, GamePadInput.ValueLT(PlayerIndex.One), 2);
                 Assert.Equal(Vector2.Zero, GamePadInput.ValueDPad());
                 Assert.Equal(new Vector2(0, 1), GamePadInput.ValueDPad(PlayerIndex.One));
                 Assert.True(GamePadInput.IsKeyPressed(KeyXBox.LT_Hold, PlayerIndex.Two));
