@@ -37,30 +37,36 @@ namespace IxmeRio.Tests
                 World world = World.ActiveWorld;
                 Camera2D camera = world.Cameras[0];
                 CameraController2D freefly = StillCamera(camera, new Vector2(-300, -100));
-                CountingSprite sprite = new CountingSprite(new Vector2(90, 60));
-                world.DynamicAssets.Add(sprite);
-                RVarFloat replicated = new RVarFloat(0);
-                replicated.SetValueDef(10);
-                Color[] pixels = g.Drawn();
-                Assert.Equal(1, sprite.Updates);
-                Assert.Equal(1f, replicated.Value, 3);
-                Assert.Equal(world.DynamicAssets.Count, Settings.Sprite_World_DynamicCount.Value);
-                Vector2 at = Vector2.Transform(sprite.Position * ScreenAsset.ScaleRes, camera.View);
-                Assert.Equal(Orange, g.Pixel(pixels, at.X + 4, at.Y + 4));
-                Assert.Equal(Color.Black, g.Pixel(pixels, at.X - 4, at.Y + 4));
+                try
+                {
+                    CountingSprite sprite = new CountingSprite(new Vector2(90, 60));
+                    world.DynamicAssets.Add(sprite);
+                    RVarFloat replicated = new RVarFloat(0);
+                    replicated.SetValueDef(10);
+                    Color[] pixels = g.Drawn();
+                    Assert.Equal(1, sprite.Updates);
+                    Assert.Equal(1f, replicated.Value, 3);
+                    Assert.Equal(world.DynamicAssets.Count, Settings.Sprite_World_DynamicCount.Value);
+                    Vector2 at = Vector2.Transform(sprite.Position * ScreenAsset.ScaleRes, camera.View);
+                    Assert.Equal(Orange, g.Pixel(pixels, at.X + 4, at.Y + 4));
+                    Assert.Equal(Color.Black, g.Pixel(pixels, at.X - 4, at.Y + 4));
 
-                sprite.State = AssetState.RemoveMe;
-                g.Frames();
-                Assert.DoesNotContain(sprite, world.DynamicAssets);
-                Assert.Equal(2, sprite.Updates);
-                Assert.Equal(world.DynamicAssets.Count, Settings.Sprite_World_DynamicCount.Value);
+                    sprite.State = AssetState.RemoveMe;
+                    g.Frames();
+                    Assert.DoesNotContain(sprite, world.DynamicAssets);
+                    Assert.Equal(2, sprite.Updates);
+                    Assert.Equal(world.DynamicAssets.Count, Settings.Sprite_World_DynamicCount.Value);
 
-                world.DynamicAssets.Add(new Sprite(null, false));
-                world.EndWorld(false);
-                Assert.Empty(world.DynamicAssets);
-                Assert.Null(Camera2D.ActiveCameras);
-                Camera2D.ActiveCameras = world.Cameras;
-                camera.Controller = freefly;
+                    world.DynamicAssets.Add(new Sprite(null, false));
+                    world.EndWorld(false);
+                    Assert.Empty(world.DynamicAssets);
+                    Assert.Null(Camera2D.ActiveCameras);
+                }
+                finally
+                {
+                    Camera2D.ActiveCameras = world.Cameras;
+                    camera.Controller = freefly;
+                }
                 g.Frames();
             });
         }
