@@ -25,6 +25,8 @@ namespace IxmeRio.Tests
     {
         public const int F1 = 0x4000003A, LeftShift = 0x400000E1, LeftAlt = 0x400000E2, Enter = 13, Tab = 9, Backspace = 8;
         public const int ButtonA = 0, ButtonB = 1, ButtonX = 2, ButtonY = 3, LeftShoulder = 9, RightShoulder = 10, DPadUp = 11, DPadDown = 12;
+        /// <summary>The colour of the placeholder texture "default".</summary>
+        public static readonly Color Orange = new Color(255, 128, 0);
         public const int AxisLeftX = 0, AxisLeftY = 1, AxisLeftTrigger = 4, AxisRightTrigger = 5;
 
         public global::IxmeRio.IxmeRio Game;

@@ -12,7 +12,6 @@ namespace IxmeRio.Tests
         readonly GameFixture g;
         public ScreenAssetTests(GameFixture fixture) { g = fixture; }
 
-        static readonly Color Orange = new Color(255, 128, 0);
         static readonly GameTime Time = new GameTime();
 
         [Fact]
@@ -66,8 +65,8 @@ namespace IxmeRio.Tests
                 Sprite sprite = new Sprite(Data.GetTexture("default"), false, new Vector2(300, 150)) { Scale = new Vector2(2, 1) };
                 Sprite empty = new Sprite(null, false);
                 Color[] pixels = g.Drawn(() => { sprite.Draw(Time); empty.Draw(Time); });
-                Assert.Equal(Orange, g.Pixel(pixels, 205, 105));
-                Assert.Equal(Orange, g.Pixel(pixels, 238, 115));
+                Assert.Equal(GameFixture.Orange, g.Pixel(pixels, 205, 105));
+                Assert.Equal(GameFixture.Orange, g.Pixel(pixels, 238, 115));
                 Assert.Equal(Color.Black, g.Pixel(pixels, 245, 105));
                 Assert.Equal(Color.Black, g.Pixel(pixels, 205, 125));
                 Assert.Equal(Color.Black, g.Pixel(pixels, 195, 105));
@@ -105,8 +104,8 @@ namespace IxmeRio.Tests
             {
                 TiledSprite tiles = new TiledSprite(Data.GetTexture("default"), new Vector2(300, 150), new Point(2, 2));
                 Color[] pixels = g.Drawn(() => tiles.Draw(Time));
-                Assert.Equal(Orange, g.Pixel(pixels, 235, 105));
-                Assert.Equal(Orange, g.Pixel(pixels, 235, 130));
+                Assert.Equal(GameFixture.Orange, g.Pixel(pixels, 235, 105));
+                Assert.Equal(GameFixture.Orange, g.Pixel(pixels, 235, 130));
                 Assert.Equal(Color.Black, g.Pixel(pixels, 246, 105));
                 Assert.Equal(Color.Black, g.Pixel(pixels, 205, 146));
             });
@@ -119,15 +118,15 @@ namespace IxmeRio.Tests
             {
                 LensSprite lens = new LensSprite(Data.GetTexture("default"));
                 Color[] pixels = g.Drawn(() => lens.Draw(Time));
-                Assert.Equal(Orange, g.Pixel(pixels, 1, 1));
-                Assert.Equal(Orange, g.Pixel(pixels, 1278, 718));
+                Assert.Equal(GameFixture.Orange, g.Pixel(pixels, 1, 1));
+                Assert.Equal(GameFixture.Orange, g.Pixel(pixels, 1278, 718));
 
                 Camera2D camera = ViewportManager.CurrentViewportCam.Camera;
                 PerspectiveSprite far = new PerspectiveSprite(Data.GetTexture("default"), false, new Vector2(100, 100)) { Depth = 0.5f };
                 pixels = g.Drawn(() => far.Draw(Time));
                 Assert.Equal((camera.Position - far.Position) * 10 * 0.9f, far.PerspectiveAmount);
                 Vector2 at = far.Position - far.PerspectiveAmount * ScreenAsset.ScaleRes;
-                Assert.Equal(Orange, g.Pixel(pixels, at.X + 3, at.Y + 3));
+                Assert.Equal(GameFixture.Orange, g.Pixel(pixels, at.X + 3, at.Y + 3));
                 Assert.Equal(Color.Black, g.Pixel(pixels, at.X + 15, at.Y + 3));
             });
         }

@@ -11,7 +11,6 @@ namespace IxmeRio.Tests
         readonly GameFixture g;
         public WorldTests(GameFixture fixture) { g = fixture; }
 
-        static readonly Color Orange = new Color(255, 128, 0);
         static readonly GameTime Time = new GameTime();
 
         class CountingSprite : Sprite
@@ -48,7 +47,7 @@ namespace IxmeRio.Tests
                     Assert.Equal(1f, replicated.Value, 3);
                     Assert.Equal(world.DynamicAssets.Count, Settings.Sprite_World_DynamicCount.Value);
                     Vector2 at = Vector2.Transform(sprite.Position * ScreenAsset.ScaleRes, camera.View);
-                    Assert.Equal(Orange, g.Pixel(pixels, at.X + 4, at.Y + 4));
+                    Assert.Equal(GameFixture.Orange, g.Pixel(pixels, at.X + 4, at.Y + 4));
                     Assert.Equal(Color.Black, g.Pixel(pixels, at.X - 4, at.Y + 4));
 
                     sprite.State = AssetState.RemoveMe;
@@ -210,8 +209,8 @@ namespace IxmeRio.Tests
                 Color[] pixels = g.Drawn();
                 camera.LensObjectsAlpha.Remove(lens);
                 camera.HUD = null;
-                Assert.Equal(Orange, g.Pixel(pixels, 5, 5));
-                Assert.Equal(Orange, g.Pixel(pixels, 1270, 710));
+                Assert.Equal(GameFixture.Orange, g.Pixel(pixels, 5, 5));
+                Assert.Equal(GameFixture.Orange, g.Pixel(pixels, 1270, 710));
                 Assert.Equal(Color.White, g.Pixel(pixels, 203, 203));
                 Assert.Equal(Color.White, g.Pixel(pixels, 403, 203));
             });
@@ -269,8 +268,8 @@ namespace IxmeRio.Tests
                 world.Cameras[0].Controller = freefly;
                 freefly.viewport = full;
 
-                Assert.Equal(Orange, g.Pixel(pixels, left.X + 4, left.Y + 4));
-                Assert.Equal(Orange, g.Pixel(pixels, right.X + 4, right.Y + 4));
+                Assert.Equal(GameFixture.Orange, g.Pixel(pixels, left.X + 4, left.Y + 4));
+                Assert.Equal(GameFixture.Orange, g.Pixel(pixels, right.X + 4, right.Y + 4));
                 Assert.Equal(Color.Black, g.Pixel(pixels, left.X + 4, left.Y - 4));
             });
         }
