@@ -250,7 +250,7 @@ namespace IxmeRio
             {
                 foreach (string s in sugList)
                 {
-                    if (s.Substring(0, (int)MathHelper.Min(filter.Length, s.Length)).ToLower() == filter)
+                    if (s.Substring(0, (int)MathHelper.Min(filter.Length, s.Length)).ToLower() == filter.ToLower())
                     {
                         suggestionWindow.Lines.Add(new ColoredString(s, Color.White));
                     }

@@ -575,10 +575,12 @@ namespace IxmeRio
             /// <summary>
             /// Overlapping requests merge: the strongest motor values and the longest remaining
             /// time win. Example: 0.3 with 100 ms left, then a call with 0.8 for 50 ms, gives
-            /// strength 0.8 with 100 ms left.
+            /// strength 0.8 with 100 ms left. Once the time has run out, the old strengths are spent.
             /// </summary>
             public void Vibrate(float leftMotor, float rightMotor, int DurationInMilliseconds)
             {
+                if (VibrationTime <= TimeSpan.Zero)
+                    VibrationStrengthLeft = VibrationStrengthRight = 0f;
                 if (VibrationStrengthLeft < leftMotor)
                     VibrationStrengthLeft = leftMotor;
                 if (VibrationStrengthRight < rightMotor)

@@ -89,7 +89,7 @@ namespace IxmeRio
             for (int i = 0; i < MenuScreens.Count; i++)
             {
                 if (MenuScreens[i].State == MenuScreenState.Dead)
-                    MenuScreens.RemoveAt(i);
+                    MenuScreens.RemoveAt(i--);
             }
 
             base.Update(gameTime);

@@ -92,7 +92,7 @@ namespace IxmeRio
 
         #region constructors
         public RVarFloat() : base(0) { }
-        public RVarFloat(float item) : base(item) { }
+        public RVarFloat(float item) : base(item) { pValuePast = item; pValueFuture = item; }
         #endregion
         #region methods
         public override void Update()

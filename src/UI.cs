@@ -171,13 +171,14 @@ namespace IxmeRio
             //
             // Begin by measuring the X, Y, and Z radius vectors.
             // Subsequently, transform them and measure their length.
-            Vector3 radiusVector = new Vector3(sphere.Radius, sphere.Radius, sphere.Radius);
             // TransformNormal ignores translation, so only scale and rotation affect the radius.
-            radiusVector = Vector3.TransformNormal(radiusVector, transform);
+            float xRadius = Vector3.TransformNormal(new Vector3(sphere.Radius, 0, 0), transform).Length();
+            float yRadius = Vector3.TransformNormal(new Vector3(0, sphere.Radius, 0), transform).Length();
+            float zRadius = Vector3.TransformNormal(new Vector3(0, 0, sphere.Radius), transform).Length();
 
             // The new radius should be the longest of the three transformed vectors.
-            transformedSphere.Radius = System.Math.Max(radiusVector.X,
-                System.Math.Max(radiusVector.Y, radiusVector.Z));
+            transformedSphere.Radius = System.Math.Max(xRadius,
+                System.Math.Max(yRadius, zRadius));
 
             // Transform the center
             transformedSphere.Center = Vector3.Transform(sphere.Center, transform);

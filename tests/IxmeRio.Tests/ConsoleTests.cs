@@ -136,6 +136,10 @@ namespace IxmeRio.Tests
                 g.Frames();
                 g.Tap(GameFixture.Tab);
                 Assert.Equal("\\showcvar Opt_Camera_Shake", Console.InputLine);
+                Console.InputLine = "\\showcvar Opt_Cam";
+                g.Frames();
+                g.Tap(GameFixture.Tab);
+                Assert.Equal("\\showcvar Opt_Camera_Shake", Console.InputLine);
                 g.Tap(GameFixture.F1);
             });
         }

@@ -18,8 +18,8 @@ namespace IxmeRio.Tests
 
     /// <summary>
     /// Starts the one game of this process on its own thread (MonoGame keeps to the thread that
-    /// made it) with two virtual gamepads, HOME in a new temporary folder and the output folder as the
-    /// current directory. Tests hand their work to that thread with Run.
+    /// made it) with two virtual gamepads that record their rumble, HOME in a new temporary folder
+    /// and the output folder as the current directory. Tests hand their work to that thread with Run.
     /// </summary>
     public class GameFixture
     {
@@ -28,6 +28,8 @@ namespace IxmeRio.Tests
         /// <summary>The colour of the placeholder texture "default".</summary>
         public static readonly Color Orange = new Color(255, 128, 0);
         public const int AxisLeftX = 0, AxisLeftY = 1, AxisLeftTrigger = 4, AxisRightTrigger = 5;
+        /// <summary>The left and right motor strengths each pad was last driven at.</summary>
+        public static readonly Vector2[] Motors = new Vector2[2];
 
         public global::IxmeRio.IxmeRio Game;
         public readonly string Home = Path.Combine(Path.GetTempPath(), "ixmerio-tests-" + Environment.ProcessId);
@@ -36,7 +38,18 @@ namespace IxmeRio.Tests
         object platform;
         MethodInfo pumpEvents;
 
-        [DllImport("libSDL2-2.0.so.0")] static extern int SDL_JoystickAttachVirtual(int type, int axes, int buttons, int hats);
+        /// <summary>SDL_VirtualJoystickDesc, version 1.</summary>
+        [StructLayout(LayoutKind.Sequential)]
+        struct VirtualJoystickDesc
+        {
+            public ushort Version, Type, Axes, Buttons, Hats, VendorId, ProductId, Padding;
+            public uint ButtonMask, AxisMask;
+            public IntPtr Name, UserData, Update, SetPlayerIndex, Rumble, RumbleTriggers, SetLed, SendEffect;
+        }
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)] delegate int RumbleCallback(IntPtr pad, ushort left, ushort right);
+        static readonly RumbleCallback rumble = (pad, left, right) => { Motors[(int)pad] = new Vector2(left, right) / 65535f; return 0; };
+
+        [DllImport("libSDL2-2.0.so.0")] static extern int SDL_JoystickAttachVirtualEx(ref VirtualJoystickDesc desc);
         [DllImport("libSDL2-2.0.so.0")] static extern IntPtr SDL_JoystickOpen(int index);
         [DllImport("libSDL2-2.0.so.0")] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
         [DllImport("libSDL2-2.0.so.0")] static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
@@ -54,7 +67,8 @@ namespace IxmeRio.Tests
                 Game = new global::IxmeRio.IxmeRio { IsFixedTimeStep = false, InactiveSleepTime = TimeSpan.Zero };
                 for (int i = 0; i < pads.Length; i++)
                 {
-                    pads[i] = SDL_JoystickOpen(SDL_JoystickAttachVirtual(1, 6, 15, 0));
+                    VirtualJoystickDesc desc = new VirtualJoystickDesc { Version = 1, Type = 1, Axes = 6, Buttons = 15, UserData = (IntPtr)i, Rumble = Marshal.GetFunctionPointerForDelegate(rumble) };
+                    pads[i] = SDL_JoystickOpen(SDL_JoystickAttachVirtualEx(ref desc));
                     Axis(AxisLeftTrigger, 0, i);
                     Axis(AxisRightTrigger, 0, i);
                 }

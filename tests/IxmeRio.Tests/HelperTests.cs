@@ -38,6 +38,11 @@ namespace IxmeRio.Tests
             for (int i = 0; i < 10; i++)
                 value.Update();
             Assert.Equal(7, value.Value, 3);
+            RVarFloat started = new RVarFloat(2);
+            started.SetValueAdd(3);
+            for (int i = 0; i < 10; i++)
+                started.Update();
+            Assert.Equal(5, started.Value, 3);
             value.SetValueLocal(0);
             value.Update();
             Assert.Equal(6.3f, value.Value, 3);

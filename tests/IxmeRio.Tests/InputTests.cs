@@ -184,6 +184,13 @@ namespace IxmeRio.Tests
                 GamePadInput.Vibrate(PlayerIndex.Two, 1f, 1f, 100);
                 Assert.Contains("p2: 0\n", GamePadInput.VibTime());
                 Settings.Opt_Input_Vibrate.Value = true;
+
+                // Once the time has run out the motors stop, and a new request starts from its own strengths.
+                g.Frames(6);
+                Assert.Equal(Vector2.Zero, GameFixture.Motors[0]);
+                GamePadInput.Vibrate(PlayerIndex.One, 0.1f, 0.1f, 50);
+                Assert.Equal(0.1f, GameFixture.Motors[0].X, 3);
+                Assert.Equal(0.1f, GameFixture.Motors[0].Y, 3);
             });
         }
 

@@ -159,9 +159,9 @@ namespace IxmeRio.Tests
             g.Run(() =>
             {
                 Clear();
-                MenuScreen screen = Screen(1);
+                MenuScreen behind = Screen(1), screen = Screen(1);
+                Menu.MenuAdd(behind);
                 Menu.MenuAdd(screen);
-                g.Frames();
                 Menu.KillAll();
                 Assert.Equal(MenuScreenState.Dying, screen.State);
                 g.Frames();

@@ -292,6 +292,9 @@ namespace IxmeRio.Tests
                 Assert.False(UI.RayIntersectsModel(ray, model, Matrix.Identity, bones));
                 Assert.True(UI.RayIntersectsModel(ray, model, Matrix.CreateTranslation(5, 0, 0), bones));
                 Assert.True(UI.RayIntersectsModel(ray, model, Matrix.CreateScale(6), bones));
+                // A turn of (1,1,1) onto -X keeps the radius: the ray passes 1 unit from the centre.
+                Matrix turn = Matrix.CreateFromAxisAngle(Vector3.Normalize(Vector3.Normalize(Vector3.One) - Vector3.UnitX), MathHelper.Pi);
+                Assert.True(UI.RayIntersectsModel(new Ray(new Vector3(1, 0, -10), Vector3.Backward), model, Matrix.CreateScale(2) * turn, bones));
 
                 BoundingSphere sphere = UI.TransformBoundingSphere(new BoundingSphere(new Vector3(1, 0, 0), 1), Matrix.CreateScale(2, 3, 1) * Matrix.CreateTranslation(0, 0, 4));
                 Assert.Equal(3, sphere.Radius);
