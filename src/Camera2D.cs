@@ -160,12 +160,18 @@ namespace IxmeRio
         public override  void Draw(GameTime gameTime)
         {
             //the first alpha draw what is in LensObjectsAlpha
-            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied, null, null, graphics.GraphicsDevice.RasterizerState);
             foreach (ScreenAsset a in LensObjectsAlpha)
             { a.Draw(gameTime); }
             
             if(hud != null)
             {hud.Draw(gameTime);}
+            spriteBatch.End();
+
+            //then the additive draw what is in LensObjectsAddative
+            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.Additive, null, null, graphics.GraphicsDevice.RasterizerState);
+            foreach (ScreenAsset a in LensObjectsAddative)
+            { a.Draw(gameTime); }
             spriteBatch.End();
 
             base.Draw(gameTime);
@@ -184,6 +190,8 @@ namespace IxmeRio
             { Controller = controller; return; }
 
             controller.Initialize();
+            // The viewport lives on the controller, so the new one and the blend take it over.
+            controller.viewport = Controller.viewport;
             iSmoothCounter = SmoothTime;
             fSmoothValue = 0.0f;
             // A SmoothTime of 0 makes this an infinite step and the counter 0 swaps on the next
@@ -191,6 +199,7 @@ namespace IxmeRio
             fSmoothDecay = 1.0f / SmoothTime;
             // Wraps the old and new controllers so Update can fade from one to the other.
             Controller = new SmoothLerp2D(Controller, controller, fSmoothValue);
+            Controller.viewport = controller.viewport;
             Controller.Initialize();
         }
     }

@@ -89,9 +89,9 @@ namespace IxmeRio
          // to the "default" font.
          tText = new Text("", Vector2.Zero, Data.GetFont("console"));
          tText.Alignment = TextAlignment.Left;
-         tText.Depth = 0.96f;
-         // The window sits at depth 0.95 and its text at 0.96, so the text is always layered just
-         // apart from the background.
+         tText.Depth = 0.94f;
+         // The window sits at depth 0.95 and its text at 0.94, so with BackToFront sorting the text
+         // is always layered just in front of the background.
          this.Depth = 0.95f;
          tText.Initialize();
          base.Initialize();

@@ -36,7 +36,7 @@ namespace IxmeRio
                 }
 
                 /*Draw Sprite*/
-                SpriteBatch.Draw(Texture, Position - (PerspectiveAmount) * ScreenAsset.ScaleRes, null, Color, Rotation, Origin, Scale * ScreenAsset.ScaleRes * (1f - Depth), SpriteEffects.None, Depth);
+                SpriteBatch.Draw(Texture, (Position - PerspectiveAmount) * ScreenAsset.ScaleRes, null, Color, Rotation, Origin, Scale * ScreenAsset.ScaleRes * (1f - Depth), SpriteEffects.None, Depth);
             }
         }
 

@@ -120,7 +120,7 @@ namespace IxmeRio
             // next frame.
             if (base.GraphicsDevice.RasterizerState.FillMode != Settings.Opt_Vid_Fillmode.Value)
                 base.GraphicsDevice.RasterizerState = new RasterizerState { CullMode = base.GraphicsDevice.RasterizerState.CullMode, FillMode = Settings.Opt_Vid_Fillmode.Value };
-            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend, null, null, base.GraphicsDevice.RasterizerState);
+            spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied, null, null, base.GraphicsDevice.RasterizerState);
 
             Cursor.Draw(gameTime);
 

@@ -101,8 +101,8 @@ namespace IxmeRio
 
                 // set the camera view into the spriteBatch and begin!
                 IxmeRio.spriteBatch.Begin(SpriteSortMode.BackToFront,
-                    BlendState.AlphaBlend,
-                    null, null, null, null,
+                    BlendState.NonPremultiplied,
+                    null, null, Game.GraphicsDevice.RasterizerState, null,
                     viewportcam.Camera.View);
 
                 DrawWorld(gameTime);

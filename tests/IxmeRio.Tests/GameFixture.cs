@@ -144,7 +144,7 @@ namespace IxmeRio.Tests
                 if (alone != null)
                 {
                     device.Clear(Color.Black);
-                    global::IxmeRio.IxmeRio.spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
+                    global::IxmeRio.IxmeRio.spriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.NonPremultiplied);
                     alone();
                     global::IxmeRio.IxmeRio.spriteBatch.End();
                 }

@@ -125,7 +125,7 @@ namespace IxmeRio.Tests
                 PerspectiveSprite far = new PerspectiveSprite(Data.GetTexture("default"), false, new Vector2(100, 100)) { Depth = 0.5f };
                 pixels = g.Drawn(() => far.Draw(Time));
                 Assert.Equal((camera.Position - far.Position) * 10 * 0.9f, far.PerspectiveAmount);
-                Vector2 at = far.Position - far.PerspectiveAmount * ScreenAsset.ScaleRes;
+                Vector2 at = (far.Position - far.PerspectiveAmount) * ScreenAsset.ScaleRes;
                 Assert.Equal(GameFixture.Orange, g.Pixel(pixels, at.X + 3, at.Y + 3));
                 Assert.Equal(Color.Black, g.Pixel(pixels, at.X + 15, at.Y + 3));
             });
@@ -221,6 +221,8 @@ namespace IxmeRio.Tests
                 Assert.True(g.Pixel(pixels, 1200, 20).B > 30);
                 Assert.True(g.Pixel(pixels, 25, 400).B > 30);
                 Assert.Equal(Color.Black, g.Pixel(pixels, 10, 362));
+                // The window's text stands in front of it in its own colour.
+                Assert.Contains(pixels, c => c.R > 200 && c.G > 200 && c.B > 200);
             });
         }
 
@@ -243,6 +245,14 @@ namespace IxmeRio.Tests
                 Settings.Opt_Vid_Fillmode.Value = FillMode.WireFrame;
                 g.Frames();
                 Assert.Equal(FillMode.WireFrame, device.RasterizerState.FillMode);
+                // The world's pass draws in the same fill mode: a sprite's inside stays empty.
+                Camera2D camera = World.ActiveWorld.Cameras[0];
+                Sprite sprite = new Sprite(Data.GetTexture("default"), false, camera.Position);
+                World.ActiveWorld.DynamicAssets.Add(sprite);
+                Color[] pixels = g.Drawn();
+                World.ActiveWorld.DynamicAssets.Remove(sprite);
+                Vector2 at = Vector2.Transform(sprite.Position * ScreenAsset.ScaleRes, camera.View);
+                Assert.Equal(Color.Black, g.Pixel(pixels, at.X + 5, at.Y + 5));
                 Settings.Opt_Vid_Fillmode.Value = FillMode.Solid;
                 g.Frames();
                 Assert.Equal(FillMode.Solid, device.RasterizerState.FillMode);

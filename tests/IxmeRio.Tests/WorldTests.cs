@@ -39,7 +39,9 @@ namespace IxmeRio.Tests
                 try
                 {
                     CountingSprite sprite = new CountingSprite(new Vector2(90, 60));
+                    Sprite faded = new Sprite(Data.GetTexture("default"), false, new Vector2(150, 60)) { Color = Tools.ColorAlphaChange(Color.White, 128) };
                     world.DynamicAssets.Add(sprite);
+                    world.DynamicAssets.Add(faded);
                     RVarFloat replicated = new RVarFloat(0);
                     replicated.SetValueDef(10);
                     Color[] pixels = g.Drawn();
@@ -49,6 +51,11 @@ namespace IxmeRio.Tests
                     Vector2 at = Vector2.Transform(sprite.Position * ScreenAsset.ScaleRes, camera.View);
                     Assert.Equal(GameFixture.Orange, g.Pixel(pixels, at.X + 4, at.Y + 4));
                     Assert.Equal(Color.Black, g.Pixel(pixels, at.X - 4, at.Y + 4));
+                    // A colour's alpha alone fades a sprite over what lies behind it.
+                    Vector2 fadedAt = Vector2.Transform(faded.Position * ScreenAsset.ScaleRes, camera.View);
+                    Color half = g.Pixel(pixels, fadedAt.X + 4, fadedAt.Y + 4);
+                    Assert.InRange(half.R, 126, 130);
+                    Assert.InRange(half.G, 62, 66);
 
                     sprite.State = AssetState.RemoveMe;
                     g.Frames();
@@ -188,6 +195,27 @@ namespace IxmeRio.Tests
                 Assert.Same(to, camera.Controller);
                 camera.Dispose();
                 Assert.DoesNotContain(camera, Camera2D.ActiveCameras);
+
+                // The world's camera keeps its viewport through the blend and after it.
+                Camera2D world = World.ActiveWorld.Cameras[0];
+                CameraController2D freefly = world.Controller;
+                CameraController2D still = new CameraController2D { Position = new Vector2(200, 100) };
+                world.ChangeController(still, 2);
+                try
+                {
+                    for (int frame = 0; frame < 4; frame++)
+                    {
+                        g.Frames();
+                        Vector2 centre = Vector2.Transform(world.Position * ScreenAsset.ScaleRes + world.Controller.Offset, world.View);
+                        Assert.Equal(640, centre.X, 2);
+                        Assert.Equal(360, centre.Y, 2);
+                    }
+                    Assert.Same(still, world.Controller);
+                }
+                finally
+                {
+                    world.Controller = freefly;
+                }
             });
         }
 
@@ -204,15 +232,21 @@ namespace IxmeRio.Tests
                 hud.Assets.Add(asset);
                 hud.Menu.ScreenAssets.Add(menuAsset);
                 hud.Initialize();
+                Sprite glow = new Sprite(Data.GetTexture("cursor"), false, new Vector2(900, 300)) { Color = Color.Blue };
                 camera.LensObjectsAlpha.Add(lens);
+                camera.LensObjectsAddative.Add(glow);
                 camera.HUD = hud;
                 Color[] pixels = g.Drawn();
                 camera.LensObjectsAlpha.Remove(lens);
+                camera.LensObjectsAddative.Remove(glow);
                 camera.HUD = null;
                 Assert.Equal(GameFixture.Orange, g.Pixel(pixels, 5, 5));
                 Assert.Equal(GameFixture.Orange, g.Pixel(pixels, 1270, 710));
                 Assert.Equal(Color.White, g.Pixel(pixels, 203, 203));
-                Assert.Equal(Color.White, g.Pixel(pixels, 403, 203));
+                // The HUD menu, with no screens, has faded its asset one step (alpha 250) over the lens.
+                Assert.Equal(new Color(255, 253, 250, 250), g.Pixel(pixels, 403, 203));
+                // The additive pass adds its blue to the orange lens.
+                Assert.Equal(new Color(255, 128, 255), g.Pixel(pixels, 603, 203));
             });
         }
 
