@@ -70,12 +70,12 @@ namespace IxmeRio
         {
             // Shake is counted down by a fixed 17 ms per Update, roughly one 60 Hz frame,
             // regardless of real elapsed time.
+            Vector2 shake = Vector2.Zero;
             if (ShakeTimeLeft > TimeSpan.Zero && Settings.Opt_Camera_Shake.Value)
             {
                 ShakeTimeLeft -= new TimeSpan(0, 0, 0, 0, 17);
-                // Shake offsets accumulate into the stored position and are never undone, so the
-                // camera drifts.
-                v2Position += Randomize.Vector2(-fShakeStrength, fShakeStrength);
+                // The shake goes into this update's offset only, so the stored position stays.
+                shake = Randomize.Vector2(-fShakeStrength, fShakeStrength);
                 // Each frame the strength eases toward 0 by 2 percent of itself, e.g. 10 becomes
                 // 9.8, then about 9.6.
                 fShakeStrength = Tools.TendTo(fShakeStrength, 0f, fShakeStrength*0.02f);
@@ -84,7 +84,7 @@ namespace IxmeRio
             v2ScreenCentre = new Vector2(viewport.Width / 2, viewport.Height / 2);
             // The orbit offset places the view point Radius units from Position in the direction
             // of Rotation; with radius 10 and rotation 0 it is (10, 0).
-            v2Offset = new Vector2((float)Math.Cos(fRotation), (float)Math.Sin(fRotation)) * fRadius;
+            v2Offset = new Vector2((float)Math.Cos(fRotation), (float)Math.Sin(fRotation)) * fRadius + shake;
 
             // Holding Left Alt suspends recentring so the pointer can leave the window.
             if (bCentreMouse && UI.ActiveUI != null && !Input.KeyDown(Keys.LeftAlt)) { UI.ActiveUI.Cursor.CentreMouse(); }

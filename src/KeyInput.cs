@@ -155,7 +155,7 @@ namespace IxmeRio
                     if (LastKey.IsKeyUp(Keys.D3) && CurrentKey.IsKeyDown(Keys.D3) || LastKey.IsKeyUp(Keys.NumPad3) && CurrentKey.IsKeyDown(Keys.NumPad3))
                     { return "#"; }
                     if (LastKey.IsKeyUp(Keys.D4) && CurrentKey.IsKeyDown(Keys.D4) || LastKey.IsKeyUp(Keys.NumPad4) && CurrentKey.IsKeyDown(Keys.NumPad4))
-                    { return "%"; }
+                    { return "¤"; }
                     if (LastKey.IsKeyUp(Keys.D5) && CurrentKey.IsKeyDown(Keys.D5) || LastKey.IsKeyUp(Keys.NumPad5) && CurrentKey.IsKeyDown(Keys.NumPad5))
                     { return "%"; }
                     if (LastKey.IsKeyUp(Keys.D6) && CurrentKey.IsKeyDown(Keys.D6) || LastKey.IsKeyUp(Keys.NumPad6) && CurrentKey.IsKeyDown(Keys.NumPad6))
@@ -186,7 +186,7 @@ namespace IxmeRio
             // Shifted semicolon key, checked before the plain one further down so that the shifted
             // case wins.
             if (LastKey.IsKeyUp(Keys.OemSemicolon) && CurrentKey.IsKeyDown(Keys.OemSemicolon) && (CurrentKey.IsKeyDown(Keys.LeftShift) || CurrentKey.IsKeyDown(Keys.RightShift)))
-            { return ";"; }
+            { return ":"; }
             // This check needs Alt, not shift, to return a backslash.
             if (LastKey.IsKeyUp(Keys.OemPlus) && CurrentKey.IsKeyDown(Keys.OemPlus) && (CurrentKey.IsKeyDown(Keys.LeftAlt) || CurrentKey.IsKeyDown(Keys.RightAlt)))
             { return "\\"; }

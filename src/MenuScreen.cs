@@ -235,6 +235,7 @@ namespace IxmeRio
             //Check if we want to execute the selected MenuItem on A
             if (ExecuteSelectionOnA && GamePadInput.IsKeyPressed(KeyXBox.A_Click, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                // The range check is needed because Selection is only wrapped further down, after
                // the up and down moves, so it can be out of range here.
                if (selectionList.Count > 0 && Selection >= 0 && Selection < selectionList.Count)
@@ -246,6 +247,7 @@ namespace IxmeRio
 
             if (MoveBackOnB && GamePadInput.IsKeyPressed(KeyXBox.B_Click, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                // Moving back always goes through the active UI's menu, not the Menu field of this
                // screen.
                UI.ActiveUI.Menu.MenuMoveBack();
@@ -256,11 +258,13 @@ namespace IxmeRio
             // below.
             if (GamePadInput.IsKeyPressed(KeyXBox.Grouped_Down_Click, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                Selection += 1;
                ActionMove();
             }
             else if (GamePadInput.IsKeyPressed(KeyXBox.Grouped_Up_Click, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                Selection -= 1;
                ActionMove();
             }
@@ -307,51 +311,61 @@ namespace IxmeRio
             // fire on the same press as A-select or B-back.
             if (StandardA != null && GamePadInput.IsKeyPressed(KeyXBox.A, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                StandardA.Execute(gameTime);
             }
 
             if (StandardB != null && GamePadInput.IsKeyPressed(KeyXBox.B, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                StandardB.Execute(gameTime);
             }
 
             if (StandardX != null && GamePadInput.IsKeyPressed(KeyXBox.X, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                StandardX.Execute(gameTime);
             }
 
             if (StandardY != null && GamePadInput.IsKeyPressed(KeyXBox.Y, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                StandardY.Execute(gameTime);
             }
 
             if (StandardLeft != null && GamePadInput.IsKeyPressed(KeyXBox.Grouped_Left_Click, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                StandardLeft.Execute(gameTime);
             }
 
             if (StandardRight != null && GamePadInput.IsKeyPressed(KeyXBox.Grouped_Right_Click, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                StandardRight.Execute(gameTime);
             }
 
             if (StandardLeftShoulder != null && GamePadInput.IsKeyPressed(KeyXBox.LeftShoulder_Click, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                StandardLeftShoulder.Execute(gameTime);
             }
 
             if (StandardRightShoulder != null && GamePadInput.IsKeyPressed(KeyXBox.RightShoulder_Click, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                StandardRightShoulder.Execute(gameTime);
             }
 
             if (StandardLeftTrigger != null && GamePadInput.IsKeyPressed(KeyXBox.LT_Click, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                StandardLeftTrigger.Execute(gameTime);
             }
 
             if (StandardRightTrigger != null && GamePadInput.IsKeyPressed(KeyXBox.RT_Click, out pl))
             {
+               LastActivePlayer = Tools.PIEtoPI(pl);
                StandardRightTrigger.Execute(gameTime);
             }
 

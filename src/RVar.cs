@@ -42,10 +42,9 @@ namespace IxmeRio
         }
         public override void Update()
         {
-            // The flag is reset to true right after, so once updated a value is sent on every
-            // following Update.
+            // The flag is cleared right after, so a changed value is sent once.
             if (bNetChangeRequested) { NetSendValue(); }
-            bNetChangeRequested = true;
+            bNetChangeRequested = false;
         }
 
         public virtual void SetValueInstant(T value)
@@ -97,11 +96,10 @@ namespace IxmeRio
         #region methods
         public override void Update()
         {
-            // Phase can step past 1 once, e.g. 0.1 added eleven times gives 1.1, so the value may
-            // overshoot the target slightly before stopping.
+            // Phase stops at 1, so the value lands on the target and does not overshoot it.
             if (pValuePast != pValueFuture && fPhase <= 1)
             {
-                fPhase += NetPhaseAvg;
+                fPhase = MathHelper.Min(fPhase + NetPhaseAvg, 1);
                 pValue = MathHelper.Lerp(pValuePast, pValueFuture, fPhase);
             }
             base.Update();

@@ -148,6 +148,7 @@ namespace IxmeRio
             : this(target)
         {
             v2PosOffset = offset;
+            Position = cTarget.Position + v2PosOffset;
         }
 
         #endregion

@@ -16,7 +16,8 @@ namespace IxmeRio
         /// </summary>
         public static void SmoothHeightPlane(ref float[,] HeightData, int Iterations)
         {
-            // Sized once from the input and reused for every iteration as the output buffer.
+            // Sized once from the input and reused for every iteration as the output buffer; each
+            // pass ends by copying it, so the next pass reads only the finished previous one.
             float[,] HeightData2 = new float[HeightData.GetLength(0), HeightData.GetLength(1)];
 
             for (int it = 0; it < Iterations; it++)
@@ -60,9 +61,7 @@ namespace IxmeRio
                         HeightData2[x, y] = result / succeeded;
                     }
                 }
-                // After the first pass both names refer to the same array, so later passes read
-                // values already rewritten in the same pass.
-                HeightData = HeightData2;
+                HeightData = (float[,])HeightData2.Clone();
             }
         }
 
@@ -96,7 +95,7 @@ namespace IxmeRio
                         HeightData2[x, y] = result / succeeded;
                     }
                 }
-                HeightData = HeightData2;
+                HeightData = (float[,])HeightData2.Clone();
             }
         }
 
@@ -286,16 +285,15 @@ namespace IxmeRio
         public static Vector2 Follow(Vector2 source, Vector2 target, float movespeed)
         {
             Vector2 offset = target - source;
-            // Normalizing a zero offset (source equals target) gives a non-number vector, so
-            // callers should avoid following onto the exact target.
-            offset.Normalize();
+            // A zero offset (source equals target) is not normalized, so the result is zero.
+            if (offset != Vector2.Zero) { offset.Normalize(); }
            return offset * movespeed;
         }
 
         public static Vector3 Follow3D(Vector3 source, Vector3 target, float movespeed)
         {
             Vector3 offset = (target - source);
-            offset.Normalize();
+            if (offset != Vector3.Zero) { offset.Normalize(); }
             return offset * movespeed;
         }
 
@@ -371,12 +369,13 @@ namespace IxmeRio
 
         public static string GetPrefix(int Number)
         {          
-            if (Number == 1)
-                return "1st";
-            else if (Number == 2)
-                return "2nd";
-            else if (Number == 3)
-                return "3rd";
+            // 11, 12 and 13 take "th"; other numbers ending in 1, 2 or 3 take "st", "nd" or "rd".
+            if (Number % 10 == 1 && Number % 100 != 11)
+                return Number.ToString() + "st";
+            else if (Number % 10 == 2 && Number % 100 != 12)
+                return Number.ToString() + "nd";
+            else if (Number % 10 == 3 && Number % 100 != 13)
+                return Number.ToString() + "rd";
             else
                 return Number.ToString() + "th";
         }
@@ -545,18 +544,17 @@ namespace IxmeRio
 
         public static PlayerIndexExtended PItoPIE(PlayerIndex pi)
         {
-            // PlayerIndex.Four maps to PlayerIndexExtended.One and PlayerIndex.One to Two; the
-            // mapping is not symmetric with PIEtoPI.
+            // Each player maps to the same player, the reverse of PIEtoPI.
             switch (pi)
             {
                 case PlayerIndex.Four:
-                    return PlayerIndexExtended.One;
+                    return PlayerIndexExtended.Four;
                 case PlayerIndex.One:
-                    return PlayerIndexExtended.Two;
+                    return PlayerIndexExtended.One;
                 case PlayerIndex.Three:
                     return PlayerIndexExtended.Three;
                 case PlayerIndex.Two:
-                    return PlayerIndexExtended.Four;
+                    return PlayerIndexExtended.Two;
             }
             return PlayerIndexExtended.None;
         }

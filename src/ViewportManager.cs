@@ -53,9 +53,9 @@ namespace IxmeRio
 
          wpHalfRight = Standard.View;
          wpHalfRight.Width = wpHalfRight.Width / 2;
-         // The right half starts one pixel past the left half's width; on a width of 1280, X is
-         // 641 and the width is 640.
-         wpHalfRight.X = wpHalfLeft.Width + 1;
+         // The right half starts where the left half ends; on a width of 1280, X is 640 and the
+         // width is 640.
+         wpHalfRight.X = wpHalfLeft.Width;
 
          wpQuarterTopLeft = Standard.View;
          wpQuarterTopLeft.Width = wpQuarterTopLeft.Width / 2;
@@ -64,20 +64,20 @@ namespace IxmeRio
          wpQuarterTopRight = Standard.View;
          wpQuarterTopRight.Width = wpQuarterTopRight.Width / 2;
          wpQuarterTopRight.Height = wpQuarterTopRight.Height / 2;
-         wpQuarterTopRight.X = wpQuarterTopLeft.Width + 1;
+         wpQuarterTopRight.X = wpQuarterTopLeft.Width;
 
          wpQuarterBottomLeft = Standard.View;
          wpQuarterBottomLeft.Width = wpQuarterBottomLeft.Width / 2;
          wpQuarterBottomLeft.Height = wpQuarterBottomLeft.Height / 2;
-         wpQuarterBottomLeft.Y = wpQuarterTopLeft.Height + 1;
+         wpQuarterBottomLeft.Y = wpQuarterTopLeft.Height;
 
          wpQuarterBottomRight = Standard.View;
          wpQuarterBottomRight.Width = wpQuarterBottomRight.Width / 2;
          wpQuarterBottomRight.Height = wpQuarterBottomRight.Height / 2;
          // The bottom-right corner is based on its own halved size, not on the top-left size; for
          // even sizes the result is the same.
-         wpQuarterBottomRight.X = wpQuarterBottomRight.Width + 1;
-         wpQuarterBottomRight.Y = wpQuarterBottomRight.Height + 1;
+         wpQuarterBottomRight.X = wpQuarterBottomRight.Width;
+         wpQuarterBottomRight.Y = wpQuarterBottomRight.Height;
 
       }
 

@@ -184,11 +184,12 @@ namespace IxmeRio
         {
             get { return Matrix.CreateScale(v3Scale) * mRotation * Matrix.CreateTranslation(Position); }
             // Splits a matrix into position and rotation. Scale is not pulled out, so any scale in
-            // the matrix stays inside Rotation while Scale keeps its old value and gets applied
-            // again on read.
+            // the matrix stays inside Rotation; Scale is reset to one so it is not applied again
+            // on read.
             set
             {
                 v3Position = value.Translation;
+                v3Scale = Vector3.One;
                 mRotation = value;
                 // Clears translation and the projective column so Rotation holds only the 3x3 part
                 // and Transform does not move the object twice.

@@ -13,7 +13,7 @@ namespace IxmeRio.Tests
         public HelperTests(GameFixture fixture) { g = fixture; }
 
         [Fact]
-        public void RVarFloatMovesTowardItsTargetAndOvershootsOnce()
+        public void RVarFloatMovesTowardItsTargetAndLandsOnIt()
         {
             RVarFloat value = new RVarFloat(0);
             value.SetValueDef(10);
@@ -26,9 +26,9 @@ namespace IxmeRio.Tests
             value.SetValueDef(20);
             for (int i = 0; i < 4; i++)
                 value.Update();
-            Assert.Equal(22, value.Value, 3);
+            Assert.Equal(20, value.Value, 3);
             value.Update();
-            Assert.Equal(22, value.Value, 3);
+            Assert.Equal(20, value.Value, 3);
             value.NetPhaseAvg = 0.1f;
 
             value.SetValueInstant(3);
@@ -49,10 +49,19 @@ namespace IxmeRio.Tests
             value.Value = 100;
             Assert.Equal(6.3f, value.Value, 3);
 
-            RVar<int> plain = new RVar<int>(1);
+            Sent plain = new Sent();
             plain.Value = 5;
             Assert.Equal(5, plain.Value);
             Assert.Contains(plain, RVarBase.AllRVars);
+            Assert.True(plain.Pending);
+            plain.Update();
+            Assert.False(plain.Pending);
+        }
+
+        class Sent : RVar<int>
+        {
+            public Sent() : base(1) { }
+            public bool Pending { get { return bNetChangeRequested; } }
         }
 
         class Recorder : ScreenAsset
@@ -180,9 +189,8 @@ namespace IxmeRio.Tests
             Assert.Equal("02h 01.0s", Tools.TimeFormat(new TimeSpan(2, 0, 1)));
             Assert.Equal(PlayerIndex.Three, Tools.PIEtoPI(PlayerIndexExtended.Three));
             Assert.Equal(PlayerIndex.One, Tools.PIEtoPI(PlayerIndexExtended.None));
-            Assert.Equal(PlayerIndexExtended.One, Tools.PItoPIE(PlayerIndex.Four));
-            Assert.Equal(PlayerIndexExtended.Two, Tools.PItoPIE(PlayerIndex.One));
-            Assert.Equal(PlayerIndexExtended.Four, Tools.PItoPIE(PlayerIndex.Two));
+            foreach (PlayerIndex player in new[] { PlayerIndex.One, PlayerIndex.Two, PlayerIndex.Three, PlayerIndex.Four })
+                Assert.Equal(player, Tools.PIEtoPI(Tools.PItoPIE(player)));
             Assert.Equal(new Rectangle(13, 6, 5, 5), Tools.OffsetRectangle(new Rectangle(10, 10, 5, 5), new Vector2(3, 4)));
             Assert.Equal(3f, Tools.MakePositive(-3f));
             Assert.Equal(2, Tools.MakePositive(2));

@@ -35,11 +35,11 @@ namespace IxmeRio.Tests
             Menu.Active = true;
         }
 
-        void Press(int button)
+        void Press(int button, int player = 0)
         {
-            g.Button(button, true);
+            g.Button(button, true, player);
             g.Frames(2);
-            g.Button(button, false);
+            g.Button(button, false, player);
             g.Frames(2);
         }
 
@@ -60,6 +60,9 @@ namespace IxmeRio.Tests
                 Press(GameFixture.DPadDown);
                 Press(GameFixture.ButtonA);
                 Assert.Equal(new object[] { screen.MenuSprites[1] }, clicked);
+                Assert.Equal(PlayerIndex.One, MenuScreen.LastActivePlayer);
+                Press(GameFixture.ButtonA, 1);
+                Assert.Equal(PlayerIndex.Two, MenuScreen.LastActivePlayer);
                 Clear();
             });
         }

@@ -93,24 +93,25 @@ namespace IxmeRio.Tests
         }
 
         [Fact]
-        public void ShakeMovesThePositionForItsDurationOnlyWhenShakingIsOn()
+        public void ShakeMovesTheViewForItsDurationOnlyWhenShakingIsOn()
         {
             CameraController2D controller = new CameraController2D { Position = new Vector2(50, 50) };
+            controller.Update(Time);
+            Matrix still = controller.View;
             controller.Shake(5, 100);
             controller.Update(Time);
-            Assert.NotEqual(new Vector2(50, 50), controller.Position);
-            for (int i = 0; i < 5; i++)
+            Assert.NotEqual(still, controller.View);
+            for (int i = 0; i < 6; i++)
                 controller.Update(Time);
-            Vector2 still = controller.Position;
-            controller.Update(Time);
-            Assert.Equal(still, controller.Position);
+            Assert.Equal(still, controller.View);
+            Assert.Equal(new Vector2(50, 50), controller.Position);
 
             Settings.Opt_Camera_Shake.Value = false;
             CameraController2D calm = new CameraController2D { Position = new Vector2(50, 50) };
             calm.Shake(5, 100);
             calm.Update(Time);
             Settings.Opt_Camera_Shake.Value = true;
-            Assert.Equal(new Vector2(50, 50), calm.Position);
+            Assert.Equal(still, calm.View);
         }
 
         [Fact]
@@ -267,9 +268,9 @@ namespace IxmeRio.Tests
                 Rectangle[][] layouts =
                 {
                     new[] { new Rectangle(0, 0, 1280, 720) },
-                    new[] { new Rectangle(0, 0, 640, 720), new Rectangle(641, 0, 640, 720) },
-                    new[] { new Rectangle(0, 0, 640, 720), new Rectangle(641, 0, 640, 360), new Rectangle(641, 361, 640, 360) },
-                    new[] { new Rectangle(0, 0, 640, 360), new Rectangle(641, 0, 640, 360), new Rectangle(0, 361, 640, 360), new Rectangle(641, 361, 640, 360) },
+                    new[] { new Rectangle(0, 0, 640, 720), new Rectangle(640, 0, 640, 720) },
+                    new[] { new Rectangle(0, 0, 640, 720), new Rectangle(640, 0, 640, 360), new Rectangle(640, 360, 640, 360) },
+                    new[] { new Rectangle(0, 0, 640, 360), new Rectangle(640, 0, 640, 360), new Rectangle(0, 360, 640, 360), new Rectangle(640, 360, 640, 360) },
                 };
                 for (int count = 1; count <= 4; count++)
                 {
@@ -294,7 +295,7 @@ namespace IxmeRio.Tests
                 world.DynamicAssets.Add(sprite);
                 Color[] pixels = g.Drawn();
                 Vector2 left = Vector2.Transform(Vector2.Zero, cameras[0].View);
-                Vector2 right = Vector2.Transform(Vector2.Zero, cameras[1].View) + new Vector2(641, 0);
+                Vector2 right = Vector2.Transform(Vector2.Zero, cameras[1].View) + new Vector2(640, 0);
                 world.DynamicAssets.Remove(sprite);
                 foreach (Camera2D camera in extra)
                     camera.Dispose();
