@@ -31,7 +31,7 @@ namespace IxmeRio
         /// Hides WorldAsset.Position with a 2D value kept in the controller, so the inherited 3D
         /// position is not the camera position.
         /// </summary>
-        public Vector2 Position
+        public new Vector2 Position
         {
             get { return Controller.Position; }
             set { Controller.Position = value; }
@@ -59,8 +59,7 @@ namespace IxmeRio
         {
             get
             {
-                BoundingFrustum bf = new BoundingFrustum(View);
-                return bf;
+                return new BoundingFrustum(View);
             }
         }
         public Viewport viewport

@@ -250,7 +250,7 @@ namespace IxmeRio
             {
                 foreach (string s in sugList)
                 {
-                    if (s.Substring(0, (int)MathHelper.Min(filter.Length, s.Length)).ToLower() == filter.ToLower())
+                    if (s.Substring(0, MathHelper.Min(filter.Length, s.Length)).ToLower() == filter.ToLower())
                     {
                         suggestionWindow.Lines.Add(new ColoredString(s, Color.White));
                     }
@@ -280,8 +280,7 @@ namespace IxmeRio
 
         public void ActivateSuggestion(string line)
         {
-            char chSpace = ' ';
-            string[] split = line.Split(chSpace);
+            string[] split = line.Split(' ');
             string sFilter = "";
 
             if (split.Length == 1)
@@ -322,8 +321,7 @@ namespace IxmeRio
         {
             if (suggestionWindow.Lines.Count > 0)
             {
-                char chSpace = ' ';
-                string[] split = InputLine.Split(chSpace);
+                string[] split = InputLine.Split(' ');
                 string sLine = suggestionWindow.Lines[0].Value;
                 int iChar = sLine.IndexOf(' ');
                 int iColon = sLine.IndexOf(':');
@@ -353,8 +351,7 @@ namespace IxmeRio
 
         public virtual void RunCommand(string line)
         {
-            char chSpace = ' ';
-            string[] split = line.Split(chSpace);
+            string[] split = line.Split(' ');
             if (split.Length > 0)
             {
                 switch (split[0])

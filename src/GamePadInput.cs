@@ -980,7 +980,7 @@ namespace IxmeRio
         {
             // Sum of the four triggers, capped at 1. For example, 0.6 and 0.7 give 1. There is no
             // lower cap, because the sum is expected to stay at 0 or above.
-            return (float)Math.Min(GamePadManager.Value_LeftTrigger(PlayerIndex.One) + GamePadManager.Value_LeftTrigger(PlayerIndex.Two) + GamePadManager.Value_LeftTrigger(PlayerIndex.Three) + GamePadManager.Value_LeftTrigger(PlayerIndex.Four), 1);
+            return Math.Min(GamePadManager.Value_LeftTrigger(PlayerIndex.One) + GamePadManager.Value_LeftTrigger(PlayerIndex.Two) + GamePadManager.Value_LeftTrigger(PlayerIndex.Three) + GamePadManager.Value_LeftTrigger(PlayerIndex.Four), 1);
         }
 
         public static float ValueLT(PlayerIndex index)
@@ -993,7 +993,7 @@ namespace IxmeRio
         /// </summary>
         public static float ValueRT()
         {
-            return (float)Math.Min(GamePadManager.Value_RightTrigger(PlayerIndex.One) + GamePadManager.Value_RightTrigger(PlayerIndex.Two) + GamePadManager.Value_RightTrigger(PlayerIndex.Three) + GamePadManager.Value_RightTrigger(PlayerIndex.Four), 1);
+            return Math.Min(GamePadManager.Value_RightTrigger(PlayerIndex.One) + GamePadManager.Value_RightTrigger(PlayerIndex.Two) + GamePadManager.Value_RightTrigger(PlayerIndex.Three) + GamePadManager.Value_RightTrigger(PlayerIndex.Four), 1);
         }
 
         public static float ValueRT(PlayerIndex index)

@@ -52,13 +52,10 @@ namespace IxmeRio
             Data.LoadAllGraphics(Content);
 
             bool bSuccess = false;
-            if (!bSuccess)
-            {
-                // 1280x720 is tried only when the desktop is wider than 1024 pixels.
-                DisplayMode mode = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode;
-                if (mode.Width > 1024)
-                    bSuccess = InitGraphicsMode(1280, 720, false);
-            }
+            // 1280x720 is tried only when the desktop is wider than 1024 pixels.
+            DisplayMode mode = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode;
+            if (mode.Width > 1024)
+                bSuccess = InitGraphicsMode(1280, 720, false);
             // The first fallback is 1024x768.
             if (!bSuccess)
                 bSuccess = InitGraphicsMode(1024, 768, false);
@@ -66,11 +63,7 @@ namespace IxmeRio
             if (!bSuccess)
             {
                 DisplayMode dm = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode;
-                bSuccess =
-                    InitGraphicsMode(
-                        dm.Width,
-                        GraphicsAdapter.DefaultAdapter.CurrentDisplayMode.Height,
-                        false);
+                bSuccess = InitGraphicsMode(dm.Width, dm.Height, false);
             }
             // The game exits when no size matched a supported display mode.
             if (!bSuccess)

@@ -76,7 +76,7 @@ namespace IxmeRio
         /// Hides the base Value; accessed through an RVar&lt;float&gt; reference, assignment still
         /// sets instantly instead of interpolating.
         /// </summary>
-        public float Value
+        public new float Value
         {
             get { return pValue; }
             set { SetValueDef(value);}

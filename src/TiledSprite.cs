@@ -34,8 +34,8 @@ namespace IxmeRio
                     {
                         // Cell pitch is the scaled texture size, e.g. 32 px at scale 2 puts cells
                         // 64 px apart.
-                        float width = (float)iWidth * v2Scale.X;
-                        float height = (float)iHeight * v2Scale.Y;
+                        float width = iWidth * v2Scale.X;
+                        float height = iHeight * v2Scale.Y;
 
                         this.Position = originalPosition + new Vector2(i * width, o * height);
                         base.Draw(gameTime);

@@ -101,7 +101,7 @@ namespace IxmeRio
 
         public static Color ColorAlphaChange(Color SourceColor, byte AlphaValue)
         {
-            return new Color(SourceColor.R, SourceColor.G, SourceColor.B, (byte)MathHelper.Clamp((float)AlphaValue, 0, 255));
+            return new Color(SourceColor.R, SourceColor.G, SourceColor.B, (byte)MathHelper.Clamp(AlphaValue, 0, 255));
         }
 
         public static Vector2 GetScreenSize()
@@ -323,9 +323,9 @@ namespace IxmeRio
         {
             // Color values are bytes, so clamp bounds outside 0 to 255 make Convert.ToByte throw.
             return new Color(
-                Convert.ToByte(MathHelper.Clamp((float)Convert.ToDouble(Color.R), minValue, maxValue)),
-                Convert.ToByte(MathHelper.Clamp((float)Convert.ToDouble(Color.G), minValue, maxValue)),
-                Convert.ToByte(MathHelper.Clamp((float)Convert.ToDouble(Color.B), minValue, maxValue)));
+                Convert.ToByte(MathHelper.Clamp(Color.R, minValue, maxValue)),
+                Convert.ToByte(MathHelper.Clamp(Color.G, minValue, maxValue)),
+                Convert.ToByte(MathHelper.Clamp(Color.B, minValue, maxValue)));
         }
 
         /// <summary>
@@ -334,9 +334,9 @@ namespace IxmeRio
         public static Color ClampColor(Color Color, int minValue, int maxValue)
         {
             return new Color(
-                Convert.ToByte(MathHelper.Clamp((float)Convert.ToDouble(Color.R), minValue, maxValue)),
-                Convert.ToByte(MathHelper.Clamp((float)Convert.ToDouble(Color.G), minValue, maxValue)),
-                Convert.ToByte(MathHelper.Clamp((float)Convert.ToDouble(Color.B), minValue, maxValue)));
+                Convert.ToByte(MathHelper.Clamp(Color.R, minValue, maxValue)),
+                Convert.ToByte(MathHelper.Clamp(Color.G, minValue, maxValue)),
+                Convert.ToByte(MathHelper.Clamp(Color.B, minValue, maxValue)));
         }
 
 
@@ -346,9 +346,9 @@ namespace IxmeRio
         public static Color ClampColor(Color Color, float minValue, float maxValue)
         {
             return new Color(
-                Convert.ToByte(MathHelper.Clamp((float)Convert.ToDouble(Color.R), minValue, maxValue)),
-                Convert.ToByte(MathHelper.Clamp((float)Convert.ToDouble(Color.G), minValue, maxValue)),
-                Convert.ToByte(MathHelper.Clamp((float)Convert.ToDouble(Color.B), minValue, maxValue)));
+                Convert.ToByte(MathHelper.Clamp(Color.R, minValue, maxValue)),
+                Convert.ToByte(MathHelper.Clamp(Color.G, minValue, maxValue)),
+                Convert.ToByte(MathHelper.Clamp(Color.B, minValue, maxValue)));
         }
 
         /// <summary>
@@ -356,7 +356,7 @@ namespace IxmeRio
         /// </summary>
         public static Vector2 ClampV2(Vector2 source, Vector2 min, Vector2 max)
         {
-            return new Vector2((float)MathHelper.Clamp(source.X, min.X, max.X), (float)MathHelper.Clamp(source.Y, min.Y, max.Y));
+            return new Vector2(MathHelper.Clamp(source.X, min.X, max.X), MathHelper.Clamp(source.Y, min.Y, max.Y));
         }
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace IxmeRio
         /// </summary>
         public static Vector3 ClampV3(Vector3 source, Vector3 min, Vector3 max)
         {
-            return new Vector3((float)MathHelper.Clamp(source.X, min.X, max.X), (float)MathHelper.Clamp(source.Y, min.Y, max.Y), (float)MathHelper.Clamp(source.Z, min.Z, max.Z));
+            return new Vector3(MathHelper.Clamp(source.X, min.X, max.X), MathHelper.Clamp(source.Y, min.Y, max.Y), MathHelper.Clamp(source.Z, min.Z, max.Z));
         }
 
         public static string GetPrefix(int Number)
@@ -507,7 +507,7 @@ namespace IxmeRio
 
         public static Color ColorLerp(Color source, Color target, float phase)
         {
-            return new Color((byte)MathHelper.Lerp((float)source.R, (float)target.R, phase), (byte)MathHelper.Lerp((float)source.G, (float)target.G, phase), (byte)MathHelper.Lerp((float)source.B, (float)target.B, phase), (byte)MathHelper.Lerp((float)source.A, (float)target.A, phase));
+            return new Color((byte)MathHelper.Lerp(source.R, target.R, phase), (byte)MathHelper.Lerp(source.G, target.G, phase), (byte)MathHelper.Lerp(source.B, target.B, phase), (byte)MathHelper.Lerp(source.A, target.A, phase));
         }
 
         public static Color ColorMix(Color source, Color target)
