@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Input;
 namespace IxmeRio
 {
     /// <summary>
-    /// Debug camera steered with WASD, Q/E zoom and a gamepad on player index 0.
+    /// Debug camera steered with WASD, Q/E zoom and player one's gamepad.
     /// </summary>
     public class Cam_Freefly : CameraController2D
     {
@@ -28,15 +28,15 @@ namespace IxmeRio
         public override void Update(GameTime gameTime)
         {
             #region variables
-            GamePadState gamePad = GamePad.GetState(0);
+            GamePadState gamePad = GamePad.GetState(PlayerIndex.One);
             // Both components use Cos, so the heading is diagonal and not Rotation's true
             // direction; at rotation 0 it normalises to about (0.707, 0.707).
             Vector2 heading = new Vector2((float)Math.Cos(Rotation), (float)Math.Cos(Rotation));
             if (heading != Vector2.Zero) { heading.Normalize(); }
-            if (Input.KeyDown(Keys.W)) {Position -= new Vector2(0, 1); } 
-            else if(Input.KeyDown(Keys.S)) {Position += new Vector2(0, 1); }
-            if (Input.KeyDown(Keys.A)) {Position -= new Vector2(1, 0); }
-            else if(Input.KeyDown(Keys.D)) {Position += new Vector2(1, 0);}
+            if (Input.KeyDown(Keys.W)) {Position -= Vector2.UnitY; } 
+            else if(Input.KeyDown(Keys.S)) {Position += Vector2.UnitY; }
+            if (Input.KeyDown(Keys.A)) {Position -= Vector2.UnitX; }
+            else if(Input.KeyDown(Keys.D)) {Position += Vector2.UnitX;}
             // Zoom changes by 4 percent of itself per frame, so it scales geometrically and never
             // reaches 0 from a positive value.
             if (Input.KeyDown(Keys.E)) { ZoomUni += ZoomUni * 0.04f; }

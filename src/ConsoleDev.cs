@@ -49,7 +49,7 @@ namespace IxmeRio
 
         public ConsoleDev()
         {
-            window = new ConsoleWindow(Data.GetTexture("console"), new Vector2(0, 0), (int)Settings.Opt_Vid_ResolutionStandard.Value.X, (int)(Settings.Opt_Vid_ResolutionStandard.Value.Y/2));
+            window = new ConsoleWindow(Data.GetTexture("console"), Vector2.Zero, (int)Settings.Opt_Vid_ResolutionStandard.Value.X, (int)(Settings.Opt_Vid_ResolutionStandard.Value.Y/2));
             suggestionWindow = new ConsoleWindow(Data.GetTexture("console"));
         }
 

@@ -898,7 +898,7 @@ namespace IxmeRio
             return Tools.ClampV2
                 (
                     GamePadManager.Value_LeftStick(PlayerIndex.One) + GamePadManager.Value_LeftStick(PlayerIndex.Two) + GamePadManager.Value_LeftStick(PlayerIndex.Three) + GamePadManager.Value_LeftStick(PlayerIndex.Four),
-                    new Vector2(-1, -1),
+                    -Vector2.One,
                     Vector2.One
                 );
         }
@@ -916,7 +916,7 @@ namespace IxmeRio
             return Tools.ClampV2
                 (
                     GamePadManager.Value_RightStick(PlayerIndex.One) + GamePadManager.Value_RightStick(PlayerIndex.Two) + GamePadManager.Value_RightStick(PlayerIndex.Three) + GamePadManager.Value_RightStick(PlayerIndex.Four),
-                    new Vector2(-1, -1),
+                    -Vector2.One,
                     Vector2.One
                 );
         }
@@ -947,7 +947,7 @@ namespace IxmeRio
             if (GamePadManager.IsPressed_DPadDown(PlayerIndex.One) || GamePadManager.IsPressed_DPadDown(PlayerIndex.Two) || GamePadManager.IsPressed_DPadDown(PlayerIndex.Three) || GamePadManager.IsPressed_DPadDown(PlayerIndex.Four))
                 result.Y -= 1;
 
-            return Tools.ClampV2(result, new Vector2(-1, -1), Vector2.One);
+            return Tools.ClampV2(result, -Vector2.One, Vector2.One);
         }
 
         /// <summary>
@@ -970,7 +970,7 @@ namespace IxmeRio
             if (GamePadManager.IsPressed_DPadDown(index))
                 result.Y -= 1;
 
-            return Tools.ClampV2(result, new Vector2(-1, -1), Vector2.One);
+            return Tools.ClampV2(result, -Vector2.One, Vector2.One);
         }
 
         /// <summary>

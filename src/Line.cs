@@ -37,7 +37,7 @@ namespace IxmeRio
 
         public float FarDown { get { return MathHelper.Max(v2StartPoint.Y, v2EndPoint.Y); } }
 
-        public Point ColPlace = new Point(0, 0);
+        public Point ColPlace = Point.Zero;
 
         public Color Color = Color.Gray;
 

@@ -54,8 +54,8 @@ namespace IxmeRio
         SpriteFont sfSpriteFont = Data.GetFont("Default");
         string sDisplayText = "...";
         string sDisplayTextOld = "..";
-        Vector2 v2Origin = new Vector2(0, 0);
-        Vector2 myScaleRes = new Vector2(0, 0);
+        Vector2 v2Origin = Vector2.Zero;
+        Vector2 myScaleRes = Vector2.Zero;
 
         TextAlignment alignment = TextAlignment.Left;
         public bool DrawShadow = false;
@@ -73,7 +73,7 @@ namespace IxmeRio
             new Vector2(3, -3),
             new Vector2(0, 5),
             new Vector2(-3, -3),
-            new Vector2(-5, 00),
+            new Vector2(-5, 0),
             new Vector2(-3, 3),
             new Vector2(0, -5)
         };

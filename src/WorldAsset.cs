@@ -11,9 +11,9 @@ namespace IxmeRio
     {
         private static List<WorldAsset> allWorldAssets = new List<WorldAsset>();
         private Vector3 v3Position = Vector3.Zero;
-        private Vector3 v3Scale = new Vector3(1.0f, 1.0f, 1.0f);
+        private Vector3 v3Scale = Vector3.One;
         private Matrix mRotation = Matrix.Identity;
-        private Point pWorldGridPosition = new Point(0, 0);
+        private Point pWorldGridPosition = Point.Zero;
         private AssetState state;
 
         public WorldAsset()
