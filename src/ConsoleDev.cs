@@ -136,11 +136,11 @@ namespace IxmeRio
         public void DrawCVars(GameTime gameTime)
         {
             int Count = 0;
-            foreach (CVarBase AllCVar in CVarBase.AllCVars)
+            foreach (CVarBase cvar in CVarBase.AllCVars)
             {
-                if (AllCVar.Visible)
+                if (cvar.Visible)
                 {
-                    cvarText.DisplayText = AllCVar.DrawString();
+                    cvarText.DisplayText = cvar.DrawString();
                     cvarText.Position = new Vector2(14, 12 + 4 * CVarHeight + Count * CVarHeight);
                     cvarText.Draw(gameTime);
                     Count++;

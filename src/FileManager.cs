@@ -174,10 +174,10 @@ namespace IxmeRio
          }
          else
          {
-            SaveData elm;
-            save.TryGetValue(SaveData.DictionaryKeyFormat(Category, Key), out elm);
-            if (elm != null)
-               return elm.DataValue;
+            SaveData entry;
+            save.TryGetValue(SaveData.DictionaryKeyFormat(Category, Key), out entry);
+            if (entry != null)
+               return entry.DataValue;
          }
          // A missing key returns an empty string, never null.
          return "";
@@ -526,23 +526,23 @@ namespace IxmeRio
       /// <param name="save">SaveData file to add to the collection</param>
       private static void AddToData(SaveData save)
       {
-         Dictionary<string, SaveData> elm;
-         data.TryGetValue(save.Filename.ToLower(), out elm);
-         if (elm == null)
+         Dictionary<string, SaveData> file;
+         data.TryGetValue(save.Filename.ToLower(), out file);
+         if (file == null)
          {
-            elm = new Dictionary<string, SaveData>();
-            data.Add(save.Filename.ToLower(), elm);
+            file = new Dictionary<string, SaveData>();
+            data.Add(save.Filename.ToLower(), file);
          }
-         SaveData elm2;
-         elm.TryGetValue(save.DictionaryKey(), out elm2);
-         if (elm2 == null)
+         SaveData existing;
+         file.TryGetValue(save.DictionaryKey(), out existing);
+         if (existing == null)
          {
-            elm.Add(save.DictionaryKey(), save);
+            file.Add(save.DictionaryKey(), save);
          }
          else
          {
             // For an existing key only the value is replaced; the stored object stays the same.
-            elm2.DataValue = save.DataValue;
+            existing.DataValue = save.DataValue;
          }
       }
       #endregion

@@ -117,19 +117,19 @@ namespace IxmeRio
         /// Marks every current screen dying, resets the new one, puts it at the front, and drops
         /// any later copy of it.
         /// </summary>
-        public void MenuAdd(MenuScreen newMenuItem)
+        public void MenuAdd(MenuScreen newMenuScreen)
         {
             KillAll();
-            newMenuItem.Reset();
+            newMenuScreen.Reset();
 
-            if (menuScreens.Count > 0 && menuScreens[0] == newMenuItem)
+            if (menuScreens.Count > 0 && menuScreens[0] == newMenuScreen)
                 return;
             
             if (MenuScreens.Count > 0)
                 PreviousMenu = MenuScreens[0];
             else PreviousMenu = null;
 
-            MenuHistory.Add(newMenuItem);
+            MenuHistory.Add(newMenuScreen);
 
             if (menuScreens.Count > 0)
             {
@@ -140,16 +140,16 @@ namespace IxmeRio
                 for (int i = menuScreens.Count - 1; i > 0; i--)
                     menuScreens[i] = menuScreens[i - 1];
 
-                menuScreens[0] = newMenuItem;
+                menuScreens[0] = newMenuScreen;
             }
             else
-                menuScreens.Add(newMenuItem);
+                menuScreens.Add(newMenuScreen);
 
 
             // This iterates from the end so RemoveAt does not skip entries.
             for (int i = menuScreens.Count - 1; i > 0; i--)
             {
-                if (menuScreens[i] == newMenuItem)
+                if (menuScreens[i] == newMenuScreen)
                     menuScreens.RemoveAt(i);
             }
         }

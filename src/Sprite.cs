@@ -63,11 +63,11 @@ namespace IxmeRio
                 {
                     // Position is in reference-resolution units and is scaled to the actual screen
                     // here, as is Scale below.
-                    Vector2 poss = this.Position * ScreenAsset.ScaleRes; // postion scaled
+                    Vector2 scaledPosition = this.Position * ScreenAsset.ScaleRes;
                     // Truncates toward zero, which snaps to whole pixels but moves negative
                     // coordinates right or down rather than left or up.
-                    if (AlignToPixels) { poss = new Vector2((int)poss.X, (int)poss.Y); }
-                    spriteBatch.Draw(t2Texture, poss,
+                    if (AlignToPixels) { scaledPosition = new Vector2((int)scaledPosition.X, (int)scaledPosition.Y); }
+                    spriteBatch.Draw(t2Texture, scaledPosition,
                         null, Color, Rotation, v2Origin, Scale * ScreenAsset.ScaleRes, SpriteEffects.None, Depth);
                 }
                 base.Draw(gameTime);
